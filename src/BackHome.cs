@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class BackHome : MonoBehaviour {
+
+    void OnClick()
+    {
+        Application.LoadLevel(0);
+    }
+	
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ClickQuite : MonoBehaviour {
+
+    void OnClick()
+    {
+        Application.Quit();
+    }
+	
+}

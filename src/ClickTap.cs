@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ClickTap : MonoBehaviour {
+
+    void OnClick()
+    {
+        AudioCtrl.Ctrl.PlayTap();
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class FenTarget : MonoBehaviour
+{
+    public Transform Tran;
+    public GameBLL B;
+    public int Fen;
+    public void OnClick()
+    {
+        B.SetFenTarget(Tran);
+    }
+
+    public void SetFen(int f)
+    {
+        Fen = f;
+    }
+
+    public void Des()
+    {
+        B.SetFen(Fen);
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class StartGame : MonoBehaviour {
+    public GameObject des;
+    void OnClick()
+    {
+       GameObject game = UICTRL.Create("Prefab/GameMain", Vector3.zero);
+        //游戏开始  进去第一关
+        game.SendMessage("GetGuanQia", 1);
+        Destroy(des);
+    }
+}
