@@ -115,8 +115,10 @@ public static class Program
     {
         GameObject g = t.gameObject;
         if (!g.activeInHierarchy || g.GetComponent<ItemCtrl>() != null) return;
-        if (g.GetComponent<UILabel>() != null) screen.AppendLine(g.name + ": " + g.GetComponent<UILabel>().text);
-        if (g.GetComponent<UISprite>() != null) screen.AppendLine(g.name + ": " + g.GetComponent<UISprite>().spriteName);
+        UILabel label = g.GetComponent<UILabel>();
+        UISprite sprite = g.GetComponent<UISprite>();
+        if (label != null) screen.AppendLine(g.name + ": " + label.text);
+        if (sprite != null) screen.AppendLine(g.name + ": " + sprite.spriteName);
         const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         if (g.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnClick", any) != null)) buttons.Add(g.name);
         for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), screen, buttons);
