@@ -85,8 +85,8 @@ public class AudioCtrl : MonoBehaviour
         if (!isMusic)
         {
             audioBG.Stop();
-            audioTap.Stop();
-            audioDes.Stop();
+            if (audioTap != null) audioTap.Stop();
+            if (audioDes != null) audioDes.Stop();
         }
         else
         {

@@ -491,6 +491,7 @@ public class GameBLL : MonoBehaviour
             return;
 
         }
+        if (isCanTap) ClearDestroy();
         for (int row = 0; row < GameRow; row++)
         {
 
@@ -530,7 +531,7 @@ public class GameBLL : MonoBehaviour
         {
             SetGuaKa(2000 + 2300 * (gq - 1), gq, 7);
         }
-        else if (gq <= 50)
+        else
         {
             SetGuaKa(2000 + 3000 * (gq - 1), gq, 7);
         }

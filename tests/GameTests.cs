@@ -180,11 +180,18 @@ public class GameTests
     }
 
     [Fact]
-    public void ReSetSpreteGivesNewKinds()
+    public void ReSetSpreteGivesNewKindsAndDropsTheSelection()
     {
-        GameBLL b = UseProp("ReSetSprete", "3", 5);
+        GameBLL b = NewGame();
+        PlayerPrefs.SetInt("3", 5);
+        Lay((0, 0), (1, 0));
+        Tap(0, 0);
+        Click("ReSetSprete");
         Assert.Equal(("4", 4), (b.lblDj3.text, PlayerPrefs.GetInt("3")));
-        Assert.Contains(Pieces(), p => p.ID != (p.Row + p.Col) % 2 + 1);
+        Assert.Contains(Pieces(), p => p.ID == 2 - (p.Row + p.Col) % 2);
+        Lay();
+        Tap(0, 0);
+        Assert.Equal(77, Pieces().Length);
     }
 
     [Fact]
@@ -211,6 +218,7 @@ public class GameTests
     {
         Open();
         AudioCtrl a = AudioCtrl.Ctrl;
+        a.audioTap = a.audioDes = null;
         UISprite music = GameObject.Find("Music").GetComponent<UISprite>();
         Assert.Equal((true, "anjian-8"), (a.audioBG.isPlaying, music.spriteName));
         Program.Click("Music");
