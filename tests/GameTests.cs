@@ -7,13 +7,12 @@ using Xunit;
 // Through the start's scene 0 and prefabs, one test after another: the engine is static.
 public class GameTests
 {
-    static GameBLL Open()
+    static void Open()
     {
         PlayerPrefs.DeleteAll();
         Billing.AnswerPaidInTest(false);
         Application.quit = false;
         Program.Open();
-        return GameBLL.BLL;
     }
 
     static GameBLL NewGame()
