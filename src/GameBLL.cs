@@ -126,20 +126,20 @@ public class GameBLL : MonoBehaviour
         }
         for (int col = 0; col < GameCol; col++)
         {
-            GameObject ggg = Instantiate(Prefab_Col, Vector3.zero, Quaternion.identity) as GameObject;
-            ggg.transform.parent = Prefab_Col.transform.parent;
-            ggg.transform.localScale = Vector3.one;
-            ggg.SetActive(true);
+            GameObject column = Instantiate(Prefab_Col, Vector3.zero, Quaternion.identity) as GameObject;
+            column.transform.parent = Prefab_Col.transform.parent;
+            column.transform.localScale = Vector3.one;
+            column.SetActive(true);
             for (int row = GameRow - 1; row >= 0; row--)
             {
                 if (ArryItem[row, col] != null)
                 {
-                    ArryItem[row, col].transform.parent = ggg.transform;
+                    ArryItem[row, col].transform.parent = column.transform;
                 }
             }
-            ggg.GetComponent<UIGrid>().enabled = true;
-            ggg.GetComponent<UIGrid>().repositionNow = true;
-            Cols[col] = ggg;
+            column.GetComponent<UIGrid>().enabled = true;
+            column.GetComponent<UIGrid>().repositionNow = true;
+            Cols[col] = column;
         }
         Prefab_Col.SetActive(false);
         prefab.SetActive(false);
