@@ -17,7 +17,7 @@ public class FenTarget : MonoBehaviour
 
     public void Des()
     {
-        B.SetFen(Fen);
+        B.AddFen(Fen);
         Destroy(gameObject);
     }
 }

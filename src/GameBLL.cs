@@ -51,17 +51,17 @@ public class GameBLL : MonoBehaviour
 	void Start () {
         lblCount2.text = lblCount.text = GameCount.ToString();
 
-        UpdateJinBi();
+        UpdateDaoJu();
 	}
 
-    public void UpdateJinBi()
+    public void UpdateDaoJu()
     {
         lblDj1.text = PlayerPrefs.GetInt("1", 0).ToString();
         lblDj2.text = PlayerPrefs.GetInt("2", 0).ToString();
         lblDj3.text = PlayerPrefs.GetInt("3", 0).ToString();
     }
 
-    public void SetFen(int f)
+    public void AddFen(int f)
     {
         GameCount += f;
         lblCount2.text = lblCount.text = GameCount.ToString();
@@ -240,7 +240,7 @@ public class GameBLL : MonoBehaviour
             {
                 if (ArryItem[i, j] != null)
                 {
-                    if (IsChanDestroy(ArryItem[i, j]))
+                    if (IsCanDestroy(ArryItem[i, j]))
                     {
                         isCanDest = true;
                         i = GameRow;
@@ -338,7 +338,7 @@ public class GameBLL : MonoBehaviour
     /// <summary>
     /// 判断是否有可消除的，修改前调用
     /// </summary>
-    bool IsChanDestroy(ItemCtrl Sender)
+    bool IsCanDestroy(ItemCtrl Sender)
     {
         int _r = Sender.Row;
         int _c = Sender.Col;
@@ -483,7 +483,7 @@ public class GameBLL : MonoBehaviour
         {
             PlayerPrefs.SetInt("3", is_0 - 1);
             PlayerPrefs.Save();
-            UpdateJinBi();
+            UpdateDaoJu();
         }
         else
         {
@@ -546,7 +546,7 @@ public class GameBLL : MonoBehaviour
         {
             PlayerPrefs.SetInt("2", is_0 - 1);
             PlayerPrefs.Save();
-            UpdateJinBi();
+            UpdateDaoJu();
         }
         else
         {
@@ -567,7 +567,7 @@ public class GameBLL : MonoBehaviour
         {
             PlayerPrefs.SetInt("1", is_0 - 1);
             PlayerPrefs.Save();
-            UpdateJinBi();
+            UpdateDaoJu();
         }
         else
         {

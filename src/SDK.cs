@@ -119,7 +119,7 @@ public class SDK : MonoBehaviour {
 
             if (GameBLL.BLL != null)
             {
-                GameBLL.BLL.UpdateJinBi();
+                GameBLL.BLL.UpdateDaoJu();
             }
 
 
