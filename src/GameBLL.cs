@@ -405,7 +405,6 @@ public class GameBLL : MonoBehaviour
         int _r = Sender.Row;
         int _c = Sender.Col;
         int _ID = Sender.ID;
-        int _C = 0;
 
         int col = _c;
         int row = _r;
@@ -417,8 +416,7 @@ public class GameBLL : MonoBehaviour
             {
                 if (item.ID == _ID)
                 {
-                    _C = listDestroyItem.Count(p => p.MID == item.MID);
-                    if (_C == 0)
+                    if (listDestroyItem.Count(p => p.MID == item.MID) == 0)
                     {
                         FindNear(item);
                     }
@@ -434,8 +432,7 @@ public class GameBLL : MonoBehaviour
 
                 if (item.ID == _ID)
                 {
-                    _C = listDestroyItem.Count(p => p.MID == item.MID);
-                    if (_C == 0)
+                    if (listDestroyItem.Count(p => p.MID == item.MID) == 0)
                     {
                         FindNear(item);
                     }
@@ -450,8 +447,7 @@ public class GameBLL : MonoBehaviour
             {
                 if (item.ID == _ID)
                 {
-                    _C = listDestroyItem.Count(p => p.MID == item.MID);
-                    if (_C == 0)
+                    if (listDestroyItem.Count(p => p.MID == item.MID) == 0)
                     {
                         FindNear(item);
                     }
@@ -466,8 +462,7 @@ public class GameBLL : MonoBehaviour
             {
                 if (item.ID == _ID)
                 {
-                    _C = listDestroyItem.Count(p => p.MID == item.MID);
-                    if (_C == 0)
+                    if (listDestroyItem.Count(p => p.MID == item.MID) == 0)
                     {
                         FindNear(item);
                     }
