@@ -69,7 +69,7 @@ public class GameBLL : MonoBehaviour
 
     /// <param name="winF">胜利分数</param>
     /// <param name="gk">关卡数</param>
-    public void SetGuaKa(int winF, int gk, int styleC)
+    public void SetGuanKa(int winF, int gk, int styleC)
     {
         GameCountGuanQia = 0;
         lblCount2.text = lblCount.text = GameCount.ToString();
@@ -504,31 +504,31 @@ public class GameBLL : MonoBehaviour
     {
         if (gq <= 5)
         {        
-            SetGuaKa(2000 + 2200 * (gq - 1), gq, 3);
+            SetGuanKa(2000 + 2200 * (gq - 1), gq, 3);
         }
         else if (gq <= 10)
         {
-            SetGuaKa(2000 + 2000 * (gq - 1), gq, 4);
+            SetGuanKa(2000 + 2000 * (gq - 1), gq, 4);
         }
         else if (gq <= 15)
         {
-            SetGuaKa(2000 + 2000 * (gq - 1), gq, 5);
+            SetGuanKa(2000 + 2000 * (gq - 1), gq, 5);
         }
         else if (gq <= 20)
         {
-            SetGuaKa(2000 + 2300 * (gq - 1), gq, 5);
+            SetGuanKa(2000 + 2300 * (gq - 1), gq, 5);
         }
         else if (gq <= 30)
         {
-            SetGuaKa(2000 + 2300 * (gq - 1), gq, 6);
+            SetGuanKa(2000 + 2300 * (gq - 1), gq, 6);
         }
         else if (gq <= 40)
         {
-            SetGuaKa(2000 + 2300 * (gq - 1), gq, 7);
+            SetGuanKa(2000 + 2300 * (gq - 1), gq, 7);
         }
         else
         {
-            SetGuaKa(2000 + 3000 * (gq - 1), gq, 7);
+            SetGuanKa(2000 + 3000 * (gq - 1), gq, 7);
         }
     }
 
